@@ -39,11 +39,12 @@ public class CellContentKey : MonoBehaviour
     }
 
     /// <summary>
-    /// For each open area-effect cell, either blocks the key or scans every cell for the exit. Open
-    /// cells of other types do nothing, so with no open area-effect cell a click has no effect.
+    /// First looks for an open key-blocking area effect that still has charges. If there is one, the
+    /// key is refused once. Otherwise every cell is scanned once for the exit.
     /// </summary>
     public void TryToUseKey()
     {
+        bool isKeyBlocked = false;
         for (int i = 0; i < allCells.Length; i++)
         {
             if (allCells[i].isOpen == true)
@@ -51,42 +52,44 @@ public class CellContentKey : MonoBehaviour
                 if (allCells[i].cellContentType == Cell.contentType.AreaEffect)
                 {
                     // and check if subType area effect = key
-                    if (allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaType == CellContentAreaEffect.Type.UntilAllCardsOpen && allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaSubtype == CellContentAreaEffect.Subtype.Key && allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().counterValueCurrent > 0)
+                    if (allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaType == CellContentAreaEffect.Type.UntilAllCardsOpen && allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaSubtype == CellContentAreaEffect.Subtype.Key && allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().counterValueCurrent > 0 && !isKeyBlocked)
                     {
+                        isKeyBlocked = true;
                         cellsManager.ShowCombatText(Assets.SimpleLocalization.LocalizationManager.Localize("gameplay_spell_blocked"), this.transform.position + new Vector3(0f, .5f, 0f), new Color32(251, 243, 217, 255));
                         cellsManager.soundManager.PlaySFX(32);
                         PlayCardShakeAnimation();
                     }
-                    else
-                    {
-                        // An open exit unlocks and consumes the key. A closed exit instead shows
-                        // the key hint and shakes the card.
-                        for (int j = 0; j < allCells.Length; j++)
-                        {
-                            if (allCells[j].isOpen == true)
-                            {
-                                if (allCells[j].cellContentType == Cell.contentType.Exit)
-                                {
-                                    cellsManager.soundManager.PlaySFX(33);
-                                    cellsManager.vfxManager.StopCertainOneShotVFX(12);
-                                    cellsManager.cursorManager.ResetCursor();
-                                    allCells[j].cellContentExit.GetComponent<CellContentExit>().Unlock();
-                                    cellsManager.vfxManager.PlayOneShotVFX(this.transform.position, 53);
-                                    parentCell.TransformCellToEmpty();
-                                    this.gameObject.SetActive(false);
-                                }
+                }
+            }
+        }
 
-                            }
-                            else
-                            {
-                                if (allCells[j].cellContentType == Cell.contentType.Exit)
-                                {
-                                    cellsManager.ShowCombatText(Assets.SimpleLocalization.LocalizationManager.Localize("combat_text_key"), this.transform.position + new Vector3(0f, .5f, 0f), new Color32(251, 243, 217, 255));
-                                    cellsManager.soundManager.PlaySFX(32);
-                                    PlayCardShakeAnimation();
-                                }
-                            }
-                        }
+        if (!isKeyBlocked)
+        {
+            // An open exit unlocks and consumes the key. A closed exit instead shows
+            // the key hint and shakes the card.
+            for (int j = 0; j < allCells.Length; j++)
+            {
+                if (allCells[j].isOpen == true)
+                {
+                    if (allCells[j].cellContentType == Cell.contentType.Exit)
+                    {
+                        cellsManager.soundManager.PlaySFX(33);
+                        cellsManager.vfxManager.StopCertainOneShotVFX(12);
+                        cellsManager.cursorManager.ResetCursor();
+                        allCells[j].cellContentExit.GetComponent<CellContentExit>().Unlock();
+                        cellsManager.vfxManager.PlayOneShotVFX(this.transform.position, 53);
+                        parentCell.TransformCellToEmpty();
+                        this.gameObject.SetActive(false);
+                    }
+
+                }
+                else
+                {
+                    if (allCells[j].cellContentType == Cell.contentType.Exit)
+                    {
+                        cellsManager.ShowCombatText(Assets.SimpleLocalization.LocalizationManager.Localize("combat_text_key"), this.transform.position + new Vector3(0f, .5f, 0f), new Color32(251, 243, 217, 255));
+                        cellsManager.soundManager.PlaySFX(32);
+                        PlayCardShakeAnimation();
                     }
                 }
             }

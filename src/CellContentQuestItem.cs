@@ -2,8 +2,8 @@ using UnityEngine;
 using DG.Tweening;
 
 /// <summary>
-/// A quest item that unlocks the exit the same way a key does, and also advances optional quests by
-/// questItemTier.
+/// A quest item that unlocks an open exit the same way a key does, unless an open key-blocking area
+/// effect still has charges left, and also completes the optional quest of tier questItemTier.
 /// </summary>
 public class CellContentQuestItem : MonoBehaviour
 {
@@ -43,11 +43,12 @@ public class CellContentQuestItem : MonoBehaviour
 
     /// <summary>
     /// Uses the same rules as CellContentKey.TryToUseKey: a charged key-blocking area blocks it, an
-    /// open exit is unlocked, and a closed exit shows the key hint. Nothing happens unless an open
-    /// area-effect cell exists.
+    /// open exit is unlocked, and a closed exit shows the key hint. The blocking area is looked for
+    /// first, and the exit scan runs once.
     /// </summary>
     public void TryToUseQuestItem()
     {
+        bool isKeyBlocked = false;
         for (int i = 0; i < allCells.Length; i++)
         {
             if (allCells[i].isOpen == true)
@@ -55,45 +56,47 @@ public class CellContentQuestItem : MonoBehaviour
                 if (allCells[i].cellContentType == Cell.contentType.AreaEffect)
                 {
                     // and check if subType area effect = key
-                    if (allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaType == CellContentAreaEffect.Type.UntilAllCardsOpen && allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaSubtype == CellContentAreaEffect.Subtype.Key && allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().counterValueCurrent > 0)
+                    if (allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaType == CellContentAreaEffect.Type.UntilAllCardsOpen && allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaSubtype == CellContentAreaEffect.Subtype.Key && allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().counterValueCurrent > 0 && !isKeyBlocked)
                     {
+                        isKeyBlocked = true;
                         cellsManager.ShowCombatText(Assets.SimpleLocalization.LocalizationManager.Localize("gameplay_spell_blocked"), this.transform.position + new Vector3(0f, .5f, 0f), new Color32(251, 243, 217, 255));
                         cellsManager.soundManager.PlaySFX(32);
                         PlayCardShakeAnimation();
                     }
-                    else
-                    {
-                        for (int j = 0; j < allCells.Length; j++)
-                        {
-                            if (allCells[j].isOpen == true)
-                            {
-                                if (allCells[j].cellContentType == Cell.contentType.Exit)
-                                {
-                                    cellsManager.soundManager.PlaySFX(17);
-                                    cellsManager.vfxManager.StopCertainOneShotVFX(47);
-                                    cellsManager.cursorManager.ResetCursor();
-                                    cellsManager.ShowArtifactFade();
-                                    allCells[j].cellContentExit.GetComponent<CellContentExit>().Unlock();
-                                    // Quest progress is updated only when an open exit is actually
-                                    // unlocked.
-                                    gameManager.UpdateOptionalQuestsStatus(questItemTier);
-                                    cellsManager.UpdateAdventureUI();
-                                    cellsManager.vfxManager.PlayOneShotVFX(this.transform.position, 54);
-                                    parentCell.TransformCellToEmpty();
-                                    this.gameObject.SetActive(false);
-                                }
+                }
+            }
+        }
 
-                            }
-                            else
-                            {
-                                if (allCells[j].cellContentType == Cell.contentType.Exit)
-                                {
-                                    cellsManager.ShowCombatText(Assets.SimpleLocalization.LocalizationManager.Localize("combat_text_key"), this.transform.position + new Vector3(0f, .5f, 0f), new Color32(251, 243, 217, 255));
-                                    cellsManager.soundManager.PlaySFX(32);
-                                    PlayCardShakeAnimation();
-                                }
-                            }
-                        }
+        if (!isKeyBlocked)
+        {
+            for (int j = 0; j < allCells.Length; j++)
+            {
+                if (allCells[j].isOpen == true)
+                {
+                    if (allCells[j].cellContentType == Cell.contentType.Exit)
+                    {
+                        cellsManager.soundManager.PlaySFX(17);
+                        cellsManager.vfxManager.StopCertainOneShotVFX(47);
+                        cellsManager.cursorManager.ResetCursor();
+                        cellsManager.ShowArtifactFade();
+                        allCells[j].cellContentExit.GetComponent<CellContentExit>().Unlock();
+                        // Quest progress is updated only when an open exit is actually
+                        // unlocked.
+                        gameManager.UpdateOptionalQuestsStatus(questItemTier);
+                        cellsManager.UpdateAdventureUI();
+                        cellsManager.vfxManager.PlayOneShotVFX(this.transform.position, 54);
+                        parentCell.TransformCellToEmpty();
+                        this.gameObject.SetActive(false);
+                    }
+
+                }
+                else
+                {
+                    if (allCells[j].cellContentType == Cell.contentType.Exit)
+                    {
+                        cellsManager.ShowCombatText(Assets.SimpleLocalization.LocalizationManager.Localize("combat_text_key"), this.transform.position + new Vector3(0f, .5f, 0f), new Color32(251, 243, 217, 255));
+                        cellsManager.soundManager.PlaySFX(32);
+                        PlayCardShakeAnimation();
                     }
                 }
             }
