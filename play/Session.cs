@@ -164,7 +164,7 @@ public class Session
             s.AppendLine($"Board: tier {cm.tier}, floor {cm.currentFloor}");
             for (int row = 0; row < 5; row++)
             {
-                s.AppendLine(string.Concat(scene.cells.Skip(row * 5).Take(5).Select(c => $"{c.name,-8}{Describe(c),-26}")).TrimEnd());
+                s.AppendLine(string.Concat(scene.cells.Skip(row * 5).Take(5).Select(c => $"{c.name,-8}{Describe(c),-30}")).TrimEnd());
             }
         }
         if (scene.gameManager.UICore.activeSelf) s.AppendLine("Buttons: " + (cm.settingsPopupLite.settingsLiteButton.activeSelf ? "settings-lite-button " : "") + (cm.retreatPopup.retreatButton.activeSelf ? "retreat-button" : ""));
@@ -208,7 +208,7 @@ public class Session
             case Cell.contentType.Exit: return c.cellContentExit.GetComponent<CellContentExit>().isLocked ? "exit locked" : "exit";
             case Cell.contentType.Enemy:
                 CellContentEnemy e = c.cellContentEnemy.GetComponent<CellContentEnemy>();
-                string flags = (e.isBoss ? " boss" : "") + (e.hasKey ? " key" : "") + (e.isSleeping ? " zz" : "") + (e.isLeader ? " lead" : "")
+                string flags = (e.isBoss ? " boss" : "") + (e.enemyKeyIcon.activeSelf ? " key" : "") + (e.isSleeping ? " zz" : "") + (e.isLeader ? " lead" : "")
                     + (e.isDefender ? " def" : "") + (e.isPrepared ? " prep" : "") + (e.isMarkedByWarlock ? " mark" : "");
                 return $"{e.enemySpriteRenderer.sprite?.name} {e.enemyHP}hp {e.enemyATK}atk{flags}";
             case Cell.contentType.Coins: return "coins " + c.cellContentCoins.GetComponent<CellContentCoins>().textCoinsAmount.text;
