@@ -156,7 +156,7 @@ public class Session
     {
         StringBuilder s = new StringBuilder();
         CellsManager cm = scene.cellsManager;
-        if (scene.gameManager.isAdventurePending || scene.cells.Any(c => c.isOpen))
+        if (scene.cells.Any(c => c.isOpen))
         {
             s.AppendLine($"HUD: {Text("hud/hp")} | {Text("hud/mana")} | {Text("hud/atk")} | {Text("hud/armor")} | {Text("hud/coins")} | {Text("hud/gems")} | {Text("hud/experience")}");
             s.AppendLine("Skills: " + string.Join("  ", cm.allSkillCards.Select(k => $"[{k.name} {k.referenceSkill?.name ?? "empty"} {k.textCardMana.text} {k.textCardMain.text} cd {k.skillCooldownCurrent}{(k.isBlocked ? " blocked" : "")}{(k.notEnoughManaSign.activeSelf ? " low-mana" : "")}]"))
