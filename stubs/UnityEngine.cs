@@ -266,15 +266,16 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool isPlaying { get; private set; }
-
         /// <summary>
         /// The last one-shot clip and its volume, for the start to show.
         /// </summary>
         public AudioClip lastOneShot { get; private set; }
         public float lastOneShotVolume { get; private set; }
 
-        public void Play() => isPlaying = true;
+        /// <summary>
+        /// Nothing is heard here: the clip, volume and loop are kept for what reads them.
+        /// </summary>
+        public void Play() { }
 
         public void PlayOneShot(AudioClip oneShot, float volumeScale)
         {
@@ -292,8 +293,10 @@ namespace UnityEngine
 
     public static class Cursor
     {
-        public static Texture2D current { get; private set; }
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) => current = texture;
+        /// <summary>
+        /// Nothing is drawn here, so there is no cursor to change.
+        /// </summary>
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 
     public class ScriptableObject : Object
@@ -314,10 +317,6 @@ namespace UnityEngine
         }
 
         public static Color white => new Color(1f, 1f, 1f);
-        public static Color black => new Color(0f, 0f, 0f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
-        public static Color red => new Color(1f, 0f, 0f);
-        public static Color green => new Color(0f, 1f, 0f);
 
         public override string ToString() => $"RGBA({r:0.###}, {g:0.###}, {b:0.###}, {a:0.###})";
     }
@@ -341,13 +340,7 @@ namespace UnityEngine
     {
         public float x, y;
 
-        public Vector2(float x, float y)
-        {
-            this.x = x;
-            this.y = y;
-        }
-
-        public static Vector2 zero => new Vector2(0f, 0f);
+        public static Vector2 zero => new Vector2();
     }
 
     public struct Vector3
