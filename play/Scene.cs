@@ -147,7 +147,7 @@ public class Scene
         cellsManager.tutorialTooltipPopup = tutorial;
 
         TutorialNewContentPopup newContent = Add<TutorialNewContentPopup>("new-content", active: false);
-        newContent.gameObject.AddComponent<OpenCloseUIPopups>().popup = newContent.gameObject;
+        newContent.gameObject.AddComponent<OpenCloseUIPopups>();
         newContent.gameManager = gameManager;
         newContent.spriteRendererCardClass = Add<SpriteRenderer>("new-content/class", newContent.gameObject);
         newContent.spriteRendererCardTerritory = Add<SpriteRenderer>("new-content/territory", newContent.gameObject);
@@ -194,7 +194,6 @@ public class Scene
         cellsManager.allSkillCards = skillCards;
 
         classSkill = Add<ClassSkill>("class-skill", uiCore);
-        classSkill.skillCooldown = 3;
         classSkill.textCooldown = Text("class-skill/cooldown", classSkill.gameObject);
         return skillCards;
     }
@@ -230,7 +229,6 @@ public class Scene
             exit.cellsManager = cellsManager;
             exit.spriteLocked = Blank("exit-locked");
             exit.spriteUnlocked = Blank("exit-open");
-            Tooltip(exit, "content_exit");
 
             cell.cellContentEnemy = Content(n, "enemy");
             CellContentEnemy enemy = cell.cellContentEnemy.AddComponent<CellContentEnemy>();

@@ -2,8 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The exit card. It is locked when the field is generated; a key, the quest item or the unlock
-/// action opens it. A short click on an unlocked exit leads to the next floor, and a drag longer
-/// than 0.3 s only shows the tooltip.
+/// action opens it. A short click on an unlocked exit leads to the next floor.
 /// </summary>
 public class CellContentExit : MonoBehaviour
 {
@@ -12,40 +11,17 @@ public class CellContentExit : MonoBehaviour
     public Sprite spriteLocked;
     public Sprite spriteUnlocked;
 
-    [Multiline]
-    public string contentDescription;
-    public string tooltipHeader;
-
-    private void OnMouseUp()
-    {
-        cellsManager.HideTooltip();
-    }
-
-    private void OnMouseDrag()
-    {
-        cellsManager.ShowTooltip(tooltipHeader, contentDescription, this.transform.position);
-    }
-
     /// <summary>
-    /// A locked exit ignores the click.
+    /// A locked exit ignores the click, and so does a release after a press longer than 0.3 s.
     /// </summary>
     private void OnMouseUpAsButton()
     {
-        if (cellsManager.dragTime > 0.3f)
+        if (!isLocked && cellsManager.dragTime <= 0.3f)
         {
-            cellsManager.HideTooltip();
-        }
-        else
-        {
-            cellsManager.HideTooltip();
-
-            if (!isLocked)
-            {
-                cellsManager.cursorManager.ResetCursor();
-                // The next field resets every cell, this one included.
-                cellsManager.GenerateNextLevelCellsField();
-                cellsManager.UpdateAdventureUI();
-            }
+            cellsManager.cursorManager.ResetCursor();
+            // The next field resets every cell, this one included.
+            cellsManager.GenerateNextLevelCellsField();
+            cellsManager.UpdateAdventureUI();
         }
     }
 

@@ -7,7 +7,6 @@ using TMPro;
 /// </summary>
 public class ClassSkill : MonoBehaviour
 {
-    public int skillCooldown;
     public int skillCooldownCurrent;
     public TextMeshProUGUI textCooldown;
 

@@ -15,11 +15,7 @@ public class OpenCloseUITabs : MonoBehaviour
     {
         for (int i = 0; i < otherTabs.Length; i++)
         {
-            // Skips this tab if it was listed among its own others, so its content stays shown.
-            if (otherTabs[i] != null && otherTabs[i] != this)
-            {
-                otherTabs[i].tabContent.SetActive(false);
-            }
+            otherTabs[i].tabContent.SetActive(false);
         }
 
         tabContent.SetActive(true);
