@@ -90,7 +90,7 @@ public class LocalizationTests
     }
 
     [Fact]
-    public void DownloaderHandsTheTextToTheCallbackAndRaisesNetworkReady()
+    public async Task DownloaderHandsTheTextToTheCallbackAndRaisesNetworkReady()
     {
         int port = FreePort();
         using HttpListener server = new HttpListener();
@@ -106,7 +106,7 @@ public class LocalizationTests
 
         (WWW www, int ready) = Download($"http://127.0.0.1:{port}/sheet.csv");
 
-        Assert.True(serve.Wait(5000));
+        await serve.WaitAsync(TimeSpan.FromSeconds(5));
         Assert.Null(www.error);
         Assert.Equal("Key,English\nhello,Hello", www.text);
         Assert.Equal(1, ready);
