@@ -171,7 +171,10 @@ public class Scene
         for (int i = 0; i < skillCards.Length; i++)
         {
             string name = "skill-" + (i + 1);
-            InventoryItemSkill card = Add<InventoryItemSkill>(name, uiCore, x: i * 1.5f - 1.5f, y: -4.25f);
+            // The card rests at local zero in its slot, where a rest or a shake puts it back.
+            GameObject slot = Make(name + "-slot", uiCore, x: i * 1.5f - 1.5f, y: -4.25f);
+            InventoryItemSkill card = Add<InventoryItemSkill>(name, slot);
+            card.gameObject.AddComponent<BoxCollider2D>();
             card.cellsManager = cellsManager;
             card.referenceSkill = equipped[i];
             card.skillReferenceID = i + 1;
@@ -354,7 +357,8 @@ public class Scene
             trap.trapDescription = "trap_" + ((int)type + 1) + "_description";
             trap.trapCellContentSprite = Blank(type.ToString());
             trap.trapType = type;
-            trap.trapPenaltyValue = 1;
+            // The miss trap's penalty is a percent chance, so it gets one that shows in play.
+            trap.trapPenaltyValue = type == CellContentTrapScriptableObject.Type.attackEnemyMiss ? 50 : 1;
             trap.trapManacost = 2;
             return trap;
         }).ToArray();

@@ -159,7 +159,7 @@ public class Session
         if (scene.cells.Any(c => c.isOpen))
         {
             s.AppendLine($"HUD: {Text("hud/hp")} | {Text("hud/mana")} | {Text("hud/atk")} | {Text("hud/armor")} | {Text("hud/coins")} | {Text("hud/gems")} | {Text("hud/experience")}");
-            s.AppendLine("Skills: " + string.Join("  ", cm.allSkillCards.Select(k => $"[{k.name} {k.referenceSkill?.name ?? "empty"} {k.textCardMana.text} {k.textCardMain.text} cd {k.skillCooldownCurrent}{(k.isBlocked ? " blocked" : "")}{(k.notEnoughManaSign.activeSelf ? " low-mana" : "")}]"))
+            s.AppendLine("Skills: " + string.Join("  ", cm.allSkillCards.Select(k => $"[{k.name} {k.referenceSkill?.name ?? "empty"} {k.textCardMana.text} {k.textCardMain.text} cd {k.skillCooldownCurrent}{(k.isBlocked ? " blocked" : "")}{(k.isSelected ? " chosen" : "")}{(k.notEnoughManaSign.activeSelf ? " low-mana" : "")}]"))
                 + $"  [class-skill cd {scene.Get<ClassSkill>("class-skill").skillCooldownCurrent}]");
             s.AppendLine($"Board: tier {cm.tier}, floor {cm.currentFloor}");
             for (int row = 0; row < 5; row++)

@@ -1,6 +1,7 @@
 using UnityEngine;
 using DG.Tweening;
 using TMPro;
+using Assets.SimpleLocalization;
 
 /// <summary>
 /// An enemy card. An awake enemy blocks the closed cells around it until it falls. Field values are
@@ -94,6 +95,108 @@ public class CellContentEnemy : MonoBehaviour
         Sequence sequence = DOTween.Sequence();
         sequence.Append(gameObject.transform.DOShakePosition(0.1f, .05f, 10, 90, false, true));
         sequence.Append(gameObject.transform.DOLocalMove(new Vector3(0, 0, 0), 1f));
+    }
+
+    /// <summary>
+    /// A release after more than 0.3 seconds of dragging is no click. A click casts the chosen
+    /// damage skill here; with none chosen the player strikes for a roll in the ATK range, a
+    /// critical hit multiplying it by playerCriticalDamage percent. Each open attackEnemyMiss trap
+    /// makes the strike miss with its penalty as the percent chance. An enemy that survives a
+    /// strike strikes back; a spell gets no answer.
+    /// </summary>
+    private void OnMouseUpAsButton()
+    {
+        if (cellsManager.dragTime > 0.3f)
+        {
+            return;
+        }
+
+        for (int i = 0; i < cellsManager.allSkillCards.Length; i++)
+        {
+            if (cellsManager.allSkillCards[i].isSelected)
+            {
+                cellsManager.allSkillCards[i].CastOnEnemy(this);
+                return;
+            }
+        }
+
+        bool isMissed = false;
+        for (int i = 0; i < cellsManager.allCells.Length; i++)
+        {
+            if (cellsManager.allCells[i].isOpen &&
+                cellsManager.allCells[i].cellContentType == Cell.contentType.Trap &&
+                cellsManager.allCells[i].cellContentTrap.GetComponent<CellContentTrap>().trapType == CellContentTrap.Type.attackEnemyMiss &&
+                Random.Range(0, 100) < cellsManager.allCells[i].cellContentTrap.GetComponent<CellContentTrap>().trapPenaltyValue)
+            {
+                isMissed = true;
+            }
+        }
+
+        if (isMissed)
+        {
+            cellsManager.ShowCombatText(LocalizationManager.Localize("gameplay_miss"), this.transform.position + new Vector3(0f, .5f, 0f), new Color32(251, 243, 217, 255));
+        }
+        else
+        {
+            int damage = Random.Range(cellsManager.playerATKMin, cellsManager.playerATKMax + 1);
+            if (Random.Range(0, 100) < cellsManager.playerCriticalChance)
+            {
+                // Truncated, as spellpower is: 5 at 150 percent gives 7.
+                damage = (int)(damage * cellsManager.playerCriticalDamage / 100f);
+            }
+
+            DealPureDamage(damage);
+        }
+
+        if (enemyHP > 0)
+        {
+            StrikeBack();
+        }
+    }
+
+    /// <summary>
+    /// A sleeping enemy wakes first and blocks the cells around it, as an awake one does when its
+    /// cell opens. While an enemyAttackAssist trap is open, every other open awake enemy strikes
+    /// with it. Each strike is evaded with playerEvasion percent; armor takes the blow first, HP
+    /// the rest.
+    /// </summary>
+    private void StrikeBack()
+    {
+        if (isSleeping)
+        {
+            isSleeping = false;
+            VFXSleep.Stop();
+            parentCell.BlockCellsAround();
+        }
+
+        bool isAssisted = false;
+        for (int i = 0; i < cellsManager.allCells.Length; i++)
+        {
+            if (cellsManager.allCells[i].isOpen &&
+                cellsManager.allCells[i].cellContentType == Cell.contentType.Trap &&
+                cellsManager.allCells[i].cellContentTrap.GetComponent<CellContentTrap>().trapType == CellContentTrap.Type.enemyAttackAssist)
+            {
+                isAssisted = true;
+            }
+        }
+
+        for (int i = 0; i < cellsManager.allCells.Length; i++)
+        {
+            CellContentEnemy enemy = cellsManager.allCells[i].cellContentEnemy.GetComponent<CellContentEnemy>();
+            if (enemy == this || (isAssisted && cellsManager.allCells[i].isOpen &&
+                cellsManager.allCells[i].cellContentType == Cell.contentType.Enemy && !enemy.isSleeping))
+            {
+                if (Random.Range(0, 100) >= cellsManager.playerEvasion)
+                {
+                    int armorLost = enemy.enemyATK < cellsManager.playerArmorCurrent ? enemy.enemyATK : cellsManager.playerArmorCurrent;
+                    cellsManager.DecrementPlayerArmor(armorLost);
+                    cellsManager.DecrementPlayerHP(enemy.enemyATK - armorLost);
+                }
+            }
+        }
+
+        // Once, after every strike, so a lethal round shows its summary once.
+        cellsManager.Lose();
     }
 
     /// <summary>

@@ -331,6 +331,7 @@ public class CellsManager : MonoBehaviour
             allSkillCards[i].ResetCooldown();
             allSkillCards[i].ReleaseSkillBlock();
             allSkillCards[i].isNextCastFree = false;
+            allSkillCards[i].SendToRestOtherSkills();
         }
 
         RefreshNotEnoughManaUI();

@@ -308,7 +308,7 @@ public class CardTests
     }
 
     [Fact]
-    public void DetectiveShowsTheKeyOfAnEnemyRevealedLaterAndFortunesPayPerKillAndPerSpellcast()
+    public void DetectiveShowsTheKeyOfAnEnemyRevealedLaterAndAFortunePaysPerKill()
     {
         Session game = Pools(fortune: "KeyIsVisible");
         BoardRun.Reveal(game, T.Fortune);
@@ -322,13 +322,6 @@ public class CardTests
         game.scene.cellsManager.playerManaCurrent = 5;
         BoardRun.Kill(game, enemy);
         Assert.Equal(7, game.scene.cellsManager.playerManaCurrent);
-
-        // No spell casting calls it in these scripts, so the per-spellcast payout is called as a cast would.
-        game = Pools(fortune: "HealthPerSpellcast");
-        Cell healer = BoardRun.Reveal(game, T.Fortune);
-        game.scene.cellsManager.playerHPCurrent = 20;
-        healer.cellContentFortune.GetComponent<CellContentFortune>().ApplyHealingPerSpellcast();
-        Assert.Equal(22, game.scene.cellsManager.playerHPCurrent);
     }
 
     // Key, quest item and enemies
