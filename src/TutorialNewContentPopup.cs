@@ -28,8 +28,8 @@ public class TutorialNewContentPopup : MonoBehaviour
     public void ShowNewContentPopup()
     {
         // A questStatus above 1 counts as unlocked. The saved 0/1 flag keeps each popup from
-        // showing again in later sessions. If several entries qualify in one call, each calls
-        // OpenPopup and Prime again, and the last Prime sets what is shown.
+        // showing again in later sessions. If several entries qualify in one call, only the first
+        // is shown and marked; the next call shows the next one.
         if (gameManager.questStatus[0] > 1 && gameManager.newContentPopupShown[0] == 0)
         {
             OpenPopup();
@@ -38,8 +38,7 @@ public class TutorialNewContentPopup : MonoBehaviour
             gameManager.newContentPopupShown[0] = 1;
             gameManager.SaveData();
         }
-
-        if (gameManager.questStatus[1] > 1 && gameManager.newContentPopupShown[1] == 0)
+        else if (gameManager.questStatus[1] > 1 && gameManager.newContentPopupShown[1] == 0)
         {
             OpenPopup();
             Prime(1);
@@ -47,8 +46,7 @@ public class TutorialNewContentPopup : MonoBehaviour
             gameManager.newContentPopupShown[1] = 1;
             gameManager.SaveData();
         }
-
-        if (gameManager.questStatus[2] > 1 && gameManager.newContentPopupShown[2] == 0)
+        else if (gameManager.questStatus[2] > 1 && gameManager.newContentPopupShown[2] == 0)
         {
             OpenPopup();
             Prime(2);
@@ -56,8 +54,7 @@ public class TutorialNewContentPopup : MonoBehaviour
             gameManager.newContentPopupShown[2] = 1;
             gameManager.SaveData();
         }
-
-        if (gameManager.questStatus[3] > 1 && gameManager.newContentPopupShown[3] == 0)
+        else if (gameManager.questStatus[3] > 1 && gameManager.newContentPopupShown[3] == 0)
         {
             OpenPopup();
             Prime(3);

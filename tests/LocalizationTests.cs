@@ -33,6 +33,11 @@ public class LocalizationTests
             LocalizationManager.Language = "Russian";
             Assert.Equal("trap_header", text.text);
             Assert.Equal(("language_english", "language_russian"), (dropdown.captionText.text, dropdown.options[1].text));
+            // An option without a key, selected: the caption shows its own text.
+            dropdown.options.Add(new Dropdown.OptionData("Deutsch"));
+            dropdown.value = 2;
+            LocalizationManager.Language = "English";
+            Assert.Equal(("Deutsch", "Russian"), (dropdown.captionText.text, dropdown.options[1].text));
         }
         finally
         {

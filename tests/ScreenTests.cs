@@ -165,16 +165,20 @@ public class ScreenTests
     }
 
     /// <summary>
-    /// Status 2 or 3 counts as unlocked, status 1 does not; each unlocked quest is marked shown
-    /// and the last one is on screen.
+    /// Status 2 or 3 counts as unlocked, status 1 does not; with several unlocked, each start
+    /// shows and marks the first one not shown yet.
     /// </summary>
     [Fact]
-    public void NewContentPopupMarksEveryUnlockedQuestAndShowsTheLast()
+    public void NewContentPopupShowsEachUnlockedQuestInTurn()
     {
         string folder = Fixture.NewSaveFolder();
         GameManager gm = Fixture.NewGame(1, folder).scene.gameManager;
         gm.questStatus = new[] { 3, 2, 1, 0 };
         gm.SaveData();
+
+        Session first = new Session(1, folder);
+        Assert.Equal(new[] { 1, 0, 0, 0 }, first.scene.gameManager.newContentPopupShown);
+        Assert.Equal("class-card-1", first.scene.Get<SpriteRenderer>("new-content/class").sprite.name);
 
         Session game = new Session(1, folder);
         Assert.Equal(new[] { 1, 1, 0, 0 }, game.scene.gameManager.newContentPopupShown);

@@ -23,9 +23,9 @@ namespace Assets.SimpleLocalization {
                 dropdown.options[i].text = LocalizationManager.Localize(LocalizationKeys[i]);
             }
 
-            // Editing option text leaves the caption as it was, so the selected entry is localized
-            // here too. dropdown.value must be a valid key index.
-            dropdown.captionText.text = LocalizationManager.Localize(LocalizationKeys[dropdown.value]);
+            // Editing option text leaves the caption as it was, so the caption takes the selected
+            // option's text again; an option without a key keeps its own text.
+            dropdown.captionText.text = dropdown.options[dropdown.value].text;
         }
     }
 }
